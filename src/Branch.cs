@@ -16,7 +16,7 @@ public class Branch : MonoBehaviour
         {
             HasSpawnedFruit = true;
 
-            GameObject fruit = Instantiate(prefab, FruitSpawnLocation.transform);
+            Instantiate(prefab, FruitSpawnLocation.transform);
         }
     }
 }

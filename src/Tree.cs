@@ -47,11 +47,11 @@ public class Tree : MonoBehaviour
                 //树枝伸出两个分支
                 Vector3 spawnpos = branch.FruitSpawnLocation.transform.position;
                 Quaternion spawnrot = branch.FruitSpawnLocation.transform.rotation;
-                Branch subBranch = Instantiate(BranchPrefab, spawnpos, spawnrot, branch.transform).GetComponent<Branch>();
+                Branch subBranch = Instantiate(BranchPrefab, spawnpos, spawnrot, branch.transform);
 
                 // The second branch is tilted up to 20 degrees on X and Z. The first one keeps the
                 // tip's rotation.
-                Branch subBranch2 = Instantiate(BranchPrefab, spawnpos, spawnrot * Quaternion.Euler(Random.Range(-20, 20), 0, (Random.Range(-20, 20))) , branch.transform).GetComponent<Branch>();
+                Branch subBranch2 = Instantiate(BranchPrefab, spawnpos, spawnrot * Quaternion.Euler(Random.Range(-20, 20), 0, (Random.Range(-20, 20))) , branch.transform);
 
 
                 Branches.Add(subBranch);
@@ -63,7 +63,7 @@ public class Tree : MonoBehaviour
             {
                 Vector3 spawnpos = branch.FruitSpawnLocation.transform.position;
                 Quaternion spawnrot = branch.FruitSpawnLocation.transform.rotation;
-                Branch subBranch = Instantiate(BranchPrefab, spawnpos, spawnrot, branch.transform).GetComponent<Branch>();
+                Branch subBranch = Instantiate(BranchPrefab, spawnpos, spawnrot, branch.transform);
 
                 Branches.Add(subBranch);
                 nextbranch.Add(subBranch);

@@ -128,11 +128,11 @@ public class CrazyTree : MonoBehaviour
         int t=(int) TreeGrowTimer;
         if (t >= 60)
         {
-            TreeGrowTimerText.text = string.Format("Time Passed : {0}m {1}s", t / 60, t % 60); ;
+            TreeGrowTimerText.text = string.Format("Time Passed : {0}m {1}s", t / 60, t % 60);
         }
         else
         {
-            TreeGrowTimerText.text = string.Format("Time Passed : {0}s", t); ;
+            TreeGrowTimerText.text = string.Format("Time Passed : {0}s", t);
         }
         // The level is stored from 0 and shown from 1.
         TreeGrowthLevelText.text = string.Format("Tree Grow Level: {0}", tree.currentgrowthLevel+1);
